@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using VALRELIO.Services.Dictionary.DAL;
+using VALRELIO.Runtime.Ioc.Dictionary.Model;
+
+namespace VALRELIO.Services.Dictionary.Bll
+{
+    public class Category
+    {
+        private static DAL.Category cateDAL = new DAL.Category();
+
+        public static List<CategoryInfo> GetRootCategoty()
+        {
+            List<CategoryInfo> lstCate = cateDAL.GetRootCategoty();
+           
+            // Each root category gets its dictionaries by passing its numeric ID as text to the
+            // dictionary lookup, one query per category.
+            lstCate.ForEach(info =>
+                    {
+                        List<DictionaryInfo> lstDict = new List<DictionaryInfo>();
+                        foreach (var dictInfo in Services.Dictionary.Bll.Dictionary.GetListDictionaryInfo(info.ID.ToString()))
+                        {
+                             lstDict.Add(dictInfo);
+                        }
+                        info.GetSubDictionaries=lstDict;
+                      
+                    });
+           
+            return lstCate;
+        }
+
+        /// <summary>
+        /// Returns the direct children of one parent; unlike the root list, no dictionaries are
+        /// attached here.
+        /// </summary>
+        public static List<CategoryInfo> GetListCategotyByPID(long pID)
+        {
+            return cateDAL.GetListCategotyByPID(pID);
+        }
+    }
+}
