@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using VALRELIO.Runtime.GSql;
-using VALRELIO.Runtime.GSql.Interface;
 using VALRELIO.Runtime.Ioc;
 using VALRELIO.Runtime.Ioc.Dictionary;
-using VALRELIO.Runtime.Ioc.Data.Store;
 using VALRELIO.Runtime.Ioc.Dictionary.Model;
-using VALRELIO.Services.GSqlWraperLite;
 using VALRELIO.Runtime.Serialization.Label;
 
 using VALRELIO.Services.Dictionary.Bll;

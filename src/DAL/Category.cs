@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using VALRELIO.Runtime.Ioc.Dictionary.Model;
 using VALRELIO.Services.GSqlWraper;
-using VALRELIO.Runtime.GSql.Core;
 using VALRELIO.Services.Lang;
-using VALRELIO.Runtime.GSql.Client.Expressions;
-using VALRELIO.Runtime.Metadata;
 
 namespace VALRELIO.Services.Dictionary.DAL
 {

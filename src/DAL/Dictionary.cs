@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
 using VALRELIO.Services.GSqlWraper;
 using VALRELIO.Services.Lang;
-using System.Data.Odbc;
 using VALRELIO.Runtime.Ioc.Dictionary.Model;
 
 namespace VALRELIO.Services.Dictionary.DAL

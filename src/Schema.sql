@@ -1,0 +1,72 @@
+-- PostgreSQL schema of the dictionary service, with the rows it starts from.
+CREATE TABLE T_DIC_DICTIONARY (
+    F_ID bigint PRIMARY KEY,
+    F_DICT_GLOBAL_CODE varchar(100) NOT NULL,
+    F_DICT_ALISE_CODE varchar(100),
+    F_DISP_ORDER integer NOT NULL DEFAULT 0,
+    F_MODULE_FULL_CODE varchar(100),
+    F_DICTITEM_CODE_TYPE integer NOT NULL DEFAULT 0,
+    F_DICTITEM_VALUE_TYPE integer NOT NULL DEFAULT 0,
+    F_IS_SHOW integer NOT NULL DEFAULT 1,
+    F_IS_SYSTEM integer NOT NULL DEFAULT 0,
+    F_STOP_FLAG integer NOT NULL DEFAULT 0
+);
+
+CREATE TABLE T_DIC_DICTITEM (
+    F_ID bigint PRIMARY KEY,
+    F_DICTITEM_GLOBAL_CODE varchar(100) NOT NULL,
+    F_DICTITEM_INNER_CODE varchar(100),
+    F_DISP_ORDER integer NOT NULL DEFAULT 0,
+    F_DICT_GLOBAL_CODE varchar(100) NOT NULL,
+    F_DICTITEM_KEY varchar(100),
+    F_IS_SYSTEM integer NOT NULL DEFAULT 0,
+    F_IS_DEFAULT integer NOT NULL DEFAULT 0,
+    F_STOP_FLAG integer NOT NULL DEFAULT 0,
+    F_DICTITEM_PARENT_GLOBAL_CODE varchar(100),
+    F_TREE_LEVEL integer NOT NULL DEFAULT 0,
+    F_TREE_PATH varchar(2000)
+);
+
+CREATE TABLE T_DIC_CATEGORY (
+    F_ID bigint PRIMARY KEY,
+    F_PID bigint NOT NULL DEFAULT 0,
+    F_FULL_CODE varchar(100),
+    F_CATG_NAME varchar(200)
+);
+
+CREATE TABLE T_MODULE_TREE (
+    F_ID bigint PRIMARY KEY,
+    F_PID bigint NOT NULL DEFAULT 0,
+    F_IS_LEAF integer NOT NULL DEFAULT 0,
+    F_LEVEL integer NOT NULL DEFAULT 1,
+    F_FULL_CODE varchar(100),
+    F_NAME varchar(200)
+);
+
+CREATE TABLE T_LANG_LIST (
+    F_LANG_ID varchar(10) PRIMARY KEY,
+    F_NATIVE_NAME varchar(50) NOT NULL,
+    F_SIMPLE_NAME varchar(50)
+);
+
+CREATE TABLE T_LANG_RESSTRING (
+    F_RESDOMAIN_ID varchar(100) NOT NULL,
+    F_STRINGID varchar(100) NOT NULL,
+    F_LANG_ID varchar(10) NOT NULL,
+    F_VALUE varchar(2000),
+    F_DESC varchar(2000),
+    F_DEFAULT_VAULE varchar(2000),
+    F_DEFAULT_DESC varchar(2000)
+);
+
+CREATE TABLE VALRELIO_SEQUENCE (
+    NAME varchar(100) PRIMARY KEY,
+    VALUE bigint NOT NULL
+);
+
+INSERT INTO VALRELIO_SEQUENCE (NAME, VALUE) VALUES ('T_DIC_DICTIONARY', 10000), ('T_DIC_DICTITEM', 10000);
+
+INSERT INTO T_LANG_LIST (F_LANG_ID, F_NATIVE_NAME, F_SIMPLE_NAME) VALUES
+    ('2052', 'zh-CN', '简体中文'),
+    ('1028', 'zh-TW', '繁體中文'),
+    ('1033', 'en-US', 'English');
