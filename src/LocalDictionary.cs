@@ -28,7 +28,7 @@ namespace VALRELIO.Services.Dictionary
         /// </summary>
         private void _validateSelfInfo()
         {
-            if (_dictionaryInfo.DictGlobalCode ==null|| _dictionaryInfo.DictGlobalCode=="")
+            if (_dictionaryInfo == null || _dictionaryInfo.DictGlobalCode ==null|| _dictionaryInfo.DictGlobalCode=="")
             {
                 throw new EDictionaryServiceException("dictionary data not initilized");
             }

@@ -80,8 +80,8 @@ namespace VALRELIO.Services.Dictionary.Bll
         /// <returns></returns>
         public static string GetDictionaryName(string domainGuid, string dictAliasKey)
         {
-             // Reads straight from the data layer, so this overload returns the stored name
-             // without any language substitution.
+             // Reads straight from the data layer: the name is the resource string in the user's
+             // preferred language that the alias lookup joins.
              var info = dictDAL.GetSingleDictionaryInfoByGuid(domainGuid, dictAliasKey);
              return info.DictName;
         }

@@ -266,7 +266,14 @@ namespace VALRELIO.Services.Dictionary.DAL
                   " and F_IS_SHOW=1 and a.F_DICT_GLOBAL_CODE=b.F_STRINGID and b.F_LANG_ID=:F_LANG_ID";
 
             var info =
-                 LiteDB.ExecuteAndGetInstance<DictionaryInfo>(selectString, GetInfoByReader, p =>
+                 LiteDB.ExecuteAndGetInstance<DictionaryInfo>(selectString, (dr, i) =>
+            {
+                GetInfoByReader(dr, i);
+                i.DictName = dr.Get<string>("F_VALUE");
+                i.DictDesc = dr.Get<string>("F_DESC");
+                i.DictDefaultName = dr.Get<string>("F_DEFAULT_VAULE");
+                i.DictDefaultDesc = dr.Get<string>("F_DEFAULT_DESC");
+            }, p =>
             {
                 p.AddWithValue(":F_DICT_ALISE_CODE", DbType.String, dictAliasKey);
                 // The language id is passed as its string form to match F_LANG_ID.

@@ -36,11 +36,11 @@ namespace VALRELIO.Services.Dictionary.Interface
 
 
         /// <summary>
-        /// Always returns null; host and port are ignored.
+        /// The top-level modules, each with its dictionaries; host and port are ignored.
         /// </summary>
         public List<IDictionaryModuleTree> GetAllCategory(string host,string port)
         {
-            return null;
+            return Bll.BizModuleTree.GetRootBizModuleTree().ConvertAll<IDictionaryModuleTree>(m => m);
         }
     }
 }

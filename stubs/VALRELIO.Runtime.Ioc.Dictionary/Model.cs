@@ -62,7 +62,7 @@ namespace VALRELIO.Runtime.Ioc.Dictionary.Model
         public List<DictionaryInfo> GetSubDictionaries { get; set; }
     }
 
-    public class BizModuleTreeInfo
+    public class BizModuleTreeInfo : IDictionaryModuleTree
     {
         public int ID { get; set; }
         public int PID { get; set; }
