@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using VALRELIO.Runtime.Ioc;
 using VALRELIO.Runtime.Ioc.Dictionary;
-using VALRELIO.Runtime.Ioc.Dictionary.Model;
 using VALRELIO.Services.Dictionary;
 using VALRELIO.Services.Dictionary.Interface;
 using Xunit;
@@ -27,16 +26,14 @@ namespace VALRELIO.Services.Dictionary.Tests
 
             Assert.Equal("颜色", dict.Name);
             Assert.Equal(new Dictionary<string, string> { { "1", "红" }, { "2", "绿" } }, dict.AllDictItemKeyValue);
+            Assert.Null(new DictionaryServiceImpl().GetDictionary(Guid.NewGuid().ToString()));
         }
 
         [Fact]
         public void AliasLookupAfterUpdateGivesTheDictionaryWithItsTexts()
         {
             string guid = TestDb.NewDictionary();
-            string alias = "alias-" + guid;
-            DictionaryInfo info = Bll.Dictionary.GetSingleDictionaryInfoByGuid(guid);
-            info.DictAliasCode = alias;
-            Assert.True(Bll.Dictionary.Update(info));
+            string alias = TestDb.SetAlias(guid);
 
             Assert.Equal("颜色", Bll.Dictionary.GetDictionaryName("domain", alias));
             IDictionary dict = new DictionaryServiceImpl().GetDictionary("domain", alias);

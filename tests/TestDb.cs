@@ -16,6 +16,18 @@ namespace VALRELIO.Services.Dictionary.Tests
             return guid;
         }
 
+        /// <summary>Gives the dictionary an alias of its own through Bll.Dictionary.Update.</summary>
+        public static string SetAlias(string guid)
+        {
+            VALRELIO.Runtime.Ioc.Dictionary.Model.DictionaryInfo info = Bll.Dictionary.GetSingleDictionaryInfoByGuid(guid);
+            info.DictAliasCode = "alias-" + guid;
+            if (!Bll.Dictionary.Update(info))
+            {
+                throw new InvalidOperationException("Update failed");
+            }
+            return info.DictAliasCode;
+        }
+
         public static int NewId()
         {
             return Random.Shared.Next(1, int.MaxValue);

@@ -65,7 +65,7 @@ namespace VALRELIO.Services.Dictionary.Bll
             // dictionary.
             return itemInfoList.Select(p =>
                                            {
-                                               return new { p.ItemKey, p.ItemValue };
+                                               return new { p.ItemKey, new LocalDictionaryDataItem(p).ItemValue };
                                            }).ToDictionary(p => p.ItemKey, p => p.ItemValue);
         }
 
@@ -127,7 +127,7 @@ namespace VALRELIO.Services.Dictionary.Bll
         {
             // An unknown dictionary or key makes info null and this throws.
             var info = dictItemDAL.GetSingleDictItem(dictGuid, itemkey);
-            return info.ItemValue;
+            return new LocalDictionaryDataItem(info).ItemValue;
         }
 
         /// <summary>
