@@ -217,8 +217,11 @@ namespace VALRELIO.Services.Dictionary
         public Boolean Modify(String itemNewValue)
         {
             _validateSelfInfo();
-            // Keeps the item's current description from the stored record.
-            return Modify(itemNewValue, _dictItemInfo.ItemDesc);
+            // Keeps the description of the resource string that Modify(value, desc) writes.
+            return Modify(itemNewValue, LangFactory.GetDbResourceManager().GetResourceString(
+                DictItem.GetDictionaryServiceLangResDomain(),
+                _dictItemInfo.DictItemGlobalCode,
+                LangContext.SystemWorkLanguageID).ResDesc);
         }
 
         /// <summary>

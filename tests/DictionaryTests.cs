@@ -48,7 +48,7 @@ namespace VALRELIO.Services.Dictionary.Tests
         {
             string guid = TestDb.NewDictionary();
             string alias = TestDb.SetAlias(guid);
-            IDictionaryDataItem item = DictionaryFactory.GetDictionary(guid).AddItem("1", "红");
+            IDictionaryDataItem item = DictionaryFactory.GetDictionary(guid).AddItem("1", "红", "红色");
             const string insert = "INSERT INTO T_LANG_RESSTRING (F_RESDOMAIN_ID,F_STRINGID,F_LANG_ID,F_VALUE) VALUES ('8631A8BB-205F-47A0-88D6-0E6E3A74FAEC',$1,'1033',$2)";
             TestDb.Execute(insert, guid, "Colour");
             TestDb.Execute(insert, item.ItemGuid, "Red");
@@ -60,11 +60,14 @@ namespace VALRELIO.Services.Dictionary.Tests
                 Assert.Equal("Red", dict.FindItem("1").ItemValue);
                 Assert.Equal("Colour", Bll.Dictionary.GetDictionaryName(guid));
                 Assert.Equal("Colour", Bll.Dictionary.GetDictionaryName("domain", alias));
+                // A new text alone keeps the system language's description, not the preferred one's.
+                Assert.True(dict.ModifyItem("1", "赤"));
             }
             finally
             {
                 DictionaryFactory.SetDictUserPreferenceLanguageID("zh-CN");
             }
+            Assert.Equal("红色", DictionaryFactory.GetDictionary(guid).FindItem("1").ItemDesc);
         }
 
         [Fact]

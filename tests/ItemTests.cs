@@ -43,13 +43,16 @@ namespace VALRELIO.Services.Dictionary.Tests
             IDictionary dict = DictionaryFactory.GetDictionary(guid);
             dict.AddItem("1", "红", "红色");
             dict.AddItem("2", "绿");
+            dict.AddItem("3", "蓝", "蓝色");
 
             Assert.True(dict.ModifyItem("1", "赤", "赤色"));
+            Assert.True(dict.ModifyItem("3", "青"));
             Assert.True(dict.DeleteItem("2"));
 
             IDictionary reloaded = DictionaryFactory.GetDictionary(guid);
-            Assert.Equal(new Dictionary<string, string> { { "1", "赤" } }, reloaded.AllDictItemKeyValue);
+            Assert.Equal(new Dictionary<string, string> { { "1", "赤" }, { "3", "青" } }, reloaded.AllDictItemKeyValue);
             Assert.Equal("赤色", reloaded.FindItem("1").ItemDesc);
+            Assert.Equal("蓝色", reloaded.FindItem("3").ItemDesc);
         }
 
         [Fact]

@@ -25,6 +25,9 @@ namespace VALRELIO.Services.Dictionary.Tests
             IDictionary dict = new DictionaryServiceImpl().GetDictionary(guid);
 
             Assert.Equal("颜色", dict.Name);
+            Assert.Equal("颜色字典", dict.Desc);
+            Assert.Equal("颜色", dict.DefaultName);
+            Assert.Equal("颜色字典", dict.DefaultDesc);
             Assert.Equal(new Dictionary<string, string> { { "1", "红" }, { "2", "绿" } }, dict.AllDictItemKeyValue);
             Assert.Null(new DictionaryServiceImpl().GetDictionary(Guid.NewGuid().ToString()));
         }

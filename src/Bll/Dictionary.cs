@@ -27,8 +27,8 @@ namespace VALRELIO.Services.Dictionary.Bll
             var dictInfo = dictDAL.GetSingleDictionaryInfoByGuid(dictGuid);
             if (dictInfo != null)
             {
-                // The localized names replace DictName only when an entry matches the user's
-                // preferred language; otherwise the stored name is kept.
+                // The texts of the entry that matches the user's preferred language replace the
+                // name and fill the description and defaults; otherwise the stored name is kept.
                 dictInfo.MultiLangProperties = dictDAL.GetMultiLang(dictGuid);
                 
                 foreach (MultiLangInfo lang in dictInfo.MultiLangProperties)
@@ -38,6 +38,9 @@ namespace VALRELIO.Services.Dictionary.Bll
                     if (lang.LangID == LangContext.CurrentUserPreferenceLanguageID.ToString())
                     {
                         dictInfo.DictName = lang.Value;
+                        dictInfo.DictDesc = lang.Desc;
+                        dictInfo.DictDefaultName = lang.DefaultValue;
+                        dictInfo.DictDefaultDesc = lang.DefaultDesc;
                         break;
                     }
                 }
