@@ -59,7 +59,7 @@ namespace VALRELIO.Services.Dictionary.Tests
                 Assert.Equal("Colour", dict.Name);
                 Assert.Equal("Red", dict.FindItem("1").ItemValue);
                 Assert.Equal("Colour", Bll.Dictionary.GetDictionaryName(guid));
-                Assert.Equal("Colour", Bll.Dictionary.GetDictionaryName("domain", alias));
+                Assert.Equal("Colour", Bll.Dictionary.GetDictionaryName("MODULE", alias));
                 // A new text alone keeps the system language's description, not the preferred one's.
                 Assert.True(dict.ModifyItem("1", "赤"));
             }

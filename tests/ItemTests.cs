@@ -88,7 +88,7 @@ namespace VALRELIO.Services.Dictionary.Tests
 
             Dictionary<string, string> expected = new Dictionary<string, string> { { "1", "红" }, { "11", "粉" } };
             Assert.Equal(expected, Bll.DictItem.GetEnumDictItem(guid));
-            Assert.Equal(expected, Bll.DictItem.GetEnumDictItem("domain", alias));
+            Assert.Equal(expected, Bll.DictItem.GetEnumDictItem("MODULE", alias));
             Assert.Equal("粉", Bll.DictItem.GetDictItemValue(guid, "11"));
             DictItemInfo root = Bll.DictItem.GetSingleRootDictItem(guid);
             Assert.Equal("1", root.ItemKey);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using VALRELIO.Runtime.Ioc;
 using VALRELIO.Runtime.Ioc.Dictionary;
+using VALRELIO.Runtime.Ioc.Dictionary.Model;
 using VALRELIO.Services.Dictionary;
 using VALRELIO.Services.Dictionary.Interface;
 using Xunit;
@@ -37,10 +38,15 @@ namespace VALRELIO.Services.Dictionary.Tests
         {
             string guid = TestDb.NewDictionary();
             string alias = TestDb.SetAlias(guid);
+            string other = TestDb.NewDictionary("OTHER");
+            TestDb.SetAlias(other, alias);
 
-            Assert.Equal("颜色", Bll.Dictionary.GetDictionaryName("domain", alias));
-            IDictionary dict = new DictionaryServiceImpl().GetDictionary("domain", alias);
+            Assert.Equal("颜色", Bll.Dictionary.GetDictionaryName("MODULE", alias));
+            IDictionary dict = new DictionaryServiceImpl().GetDictionary("MODULE", alias);
             Assert.Equal(guid, dict.GuidKey);
+            Assert.Equal(other, new DictionaryServiceImpl().GetDictionary("OTHER", alias).GuidKey);
+            // The alias's Update kept the types that RegistDictionary stored.
+            Assert.Equal((int)DictValueType.STRING, Bll.Dictionary.GetSingleDictionaryInfoByGuid(guid).DictValueType);
             Assert.Equal(alias, dict.AliasKey);
             Assert.Equal("颜色字典", dict.Desc);
             Assert.Equal("颜色", dict.DefaultName);

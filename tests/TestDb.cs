@@ -16,11 +16,11 @@ namespace VALRELIO.Services.Dictionary.Tests
             return guid;
         }
 
-        /// <summary>Gives the dictionary an alias of its own through Bll.Dictionary.Update.</summary>
-        public static string SetAlias(string guid)
+        /// <summary>Gives the dictionary an alias, its own unless one is given, through Bll.Dictionary.Update.</summary>
+        public static string SetAlias(string guid, string alias = null)
         {
             VALRELIO.Runtime.Ioc.Dictionary.Model.DictionaryInfo info = Bll.Dictionary.GetSingleDictionaryInfoByGuid(guid);
-            info.DictAliasCode = "alias-" + guid;
+            info.DictAliasCode = alias ?? "alias-" + guid;
             if (!Bll.Dictionary.Update(info))
             {
                 throw new InvalidOperationException("Update failed");

@@ -173,6 +173,8 @@ namespace VALRELIO.Services.Dictionary.DAL
             info.ID = Convert.ToInt64(dr["F_ID"]);
             info.DispOrder = Convert.ToInt32(dr["F_DISP_ORDER"]);
             info.ModuleFullCode = dr["F_MODULE_FULL_CODE"].ToString();
+            info.DictKeyType = Convert.ToInt32(dr["F_DICTITEM_CODE_TYPE"]);
+            info.DictValueType = Convert.ToInt32(dr["F_DICTITEM_VALUE_TYPE"]);
 
             info.IsSystem = Convert.ToBoolean(dr["F_IS_SYSTEM"]);
             info.IsShow = Convert.ToBoolean(dr["F_IS_SHOW"]);
@@ -243,6 +245,7 @@ namespace VALRELIO.Services.Dictionary.DAL
         /// <returns></returns>
         public DictionaryInfo GetSingleDictionaryInfoByGuid(string domainGuid, string dictAliasKey)
         {
+            // The alias is looked up within the domain, the module code the entry is filed under.
             // The inner join to T_LANG_RESSTRING means an entry is found only when it has a
             // resource string in the current user's preferred language. Without that string the
             // result is as if the alias did not exist.
@@ -262,7 +265,7 @@ namespace VALRELIO.Services.Dictionary.DAL
                    " a, T_LANG_RESSTRING "+
                    " b where " +
                    " F_DICT_ALISE_CODE " +
-                   " =:F_DICT_ALISE_CODE " +
+                   " =:F_DICT_ALISE_CODE and F_MODULE_FULL_CODE=:F_MODULE_FULL_CODE " +
                   " and F_IS_SHOW=1 and a.F_DICT_GLOBAL_CODE=b.F_STRINGID and b.F_LANG_ID=:F_LANG_ID";
 
             var info =
@@ -276,6 +279,7 @@ namespace VALRELIO.Services.Dictionary.DAL
             }, p =>
             {
                 p.AddWithValue(":F_DICT_ALISE_CODE", DbType.String, dictAliasKey);
+                p.AddWithValue(":F_MODULE_FULL_CODE", DbType.String, domainGuid);
                 // The language id is passed as its string form to match F_LANG_ID.
                 p.AddWithValue(":F_LANG_ID", DbType.String, LangContext.CurrentUserPreferenceLanguageID.ToString());
             },
