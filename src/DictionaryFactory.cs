@@ -74,8 +74,8 @@ namespace VALRELIO.Services.Dictionary
             // Item IDs and dictionary IDs both start at minID but advance separately; dispOrder is
             // passed by ref and counts every item in every dictionary.
             int dispOrder = minID;
-            // The guard counts dictionaries only, so the item IDs taken from dispOrder can still
-            // pass maxID. Example: 1000..9999 allows up to 8999 dictionaries.
+            // This guard counts dictionaries (1000..9999 allows up to 8999); the item IDs taken
+            // from dispOrder are checked against maxID once the script is written.
             if (list.Count > (maxID - minID))
             {
                 throw new Exception("分配sequence序列越界！");
@@ -96,6 +96,10 @@ namespace VALRELIO.Services.Dictionary
                 // The dictionary F_ID is taken from minID, so each dictionary in the list takes
                 // the next ID: 1000, 1001, ...
                 minID++;
+            }
+            if (dispOrder - 1 > maxID)
+            {
+                throw new Exception("分配sequence序列越界！");
             }
             return sbGsql.ToString();
         }

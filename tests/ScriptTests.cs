@@ -33,6 +33,8 @@ namespace VALRELIO.Services.Dictionary.Tests
             Assert.Contains("VALUES(2001,'C',1,'D','c',1,0,'P',1,'P#');", sql);
             Assert.Contains("VALUES('8631A8BB-205F-47A0-88D6-0E6E3A74FAEC','P',2052,'甲''乙','','','');", sql);
             Assert.Throws<Exception>(() => DictionaryFactory.GetDictionaryGsql(new List<StudioDictionary> { Colours(), Colours() }, 1, 2));
+            // Two dictionaries fit in 2000..2002, their four items don't.
+            Assert.Throws<Exception>(() => DictionaryFactory.GetDictionaryGsql(new List<StudioDictionary> { Colours(), Colours() }, 2000, 2002));
         }
 
         [Fact]
