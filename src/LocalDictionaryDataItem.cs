@@ -210,6 +210,10 @@ namespace VALRELIO.Services.Dictionary
             Boolean rtBol = LangFactory.GetDbResourceManager().Update(rsInfo);
             // A failed update throws instead of returning false, so callers only ever see true.
             if (!rtBol) { throw new EDictionaryServiceException("ModifyValue: ResourceString.Update fail"); }
+            // The cached texts are dropped so the next read shows the new ones.
+            _itemValue = null;
+            _itemDesc = null;
+            _multiLangProperties = null;
 
             return rtBol;
         }
@@ -269,8 +273,8 @@ namespace VALRELIO.Services.Dictionary
         public IDictionaryDataItem AddChildItem(String childItemKey, String childItemValue)
         {
             _validateSelfInfo();
-            // The child gets the parent's description, not an empty one.
-            return AddChildItem(childItemKey, childItemValue, _dictItemInfo.ItemDesc);
+            // The child has no description of its own.
+            return AddChildItem(childItemKey, childItemValue, null);
         }
 
         [System.Xml.Serialization.XmlIgnore]
