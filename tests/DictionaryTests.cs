@@ -28,19 +28,19 @@ namespace VALRELIO.Services.Dictionary.Tests
         }
 
         [Fact]
-        public void CategoriesCarryTheDictionariesFiledUnderTheirID()
+        public void CategoriesCarryTheDictionariesFiledUnderTheirFullCode()
         {
             int id = TestDb.NewId(), childId = TestDb.NewId();
             const string insert = "INSERT INTO T_DIC_CATEGORY (F_ID,F_PID,F_FULL_CODE,F_CATG_NAME) VALUES ($1,$2,$3,$4)";
             TestDb.Execute(insert, (long)id, 0L, "CAT-" + id, "分类");
             TestDb.Execute(insert, (long)childId, (long)id, "CAT-" + childId, "子分类");
-            string first = TestDb.NewDictionary(id.ToString(), "甲");
-            string second = TestDb.NewDictionary(id.ToString(), "乙");
+            string first = TestDb.NewDictionary("CAT-" + id, "甲");
+            string second = TestDb.NewDictionary("CAT-" + id, "乙");
 
             CategoryInfo category = Assert.Single(Bll.Category.GetRootCategoty(), c => c.ID == id);
             Assert.Equivalent(new[] { first, second }, category.GetSubDictionaries.Select(d => d.DictGlobalCode), true);
             Assert.Equal("子分类", Assert.Single(Bll.Category.GetListCategotyByPID(id)).CatgName);
-            Assert.Equivalent(new[] { "甲", "乙" }, DictionaryFactory.GetAllDictByCategGuid(id.ToString()).Select(d => d.Name), true);
+            Assert.Equivalent(new[] { "甲", "乙" }, DictionaryFactory.GetAllDictByCategGuid("CAT-" + id).Select(d => d.Name), true);
         }
 
         [Fact]

@@ -12,12 +12,12 @@ namespace VALRELIO.Services.Dictionary.Bll
         {
             List<CategoryInfo> lstCate = cateDAL.GetRootCategoty();
            
-            // Each root category gets its dictionaries by passing its numeric ID as text to the
-            // dictionary lookup, one query per category.
+            // Each root category gets the dictionaries registered under its full code, one query
+            // per category.
             lstCate.ForEach(info =>
                     {
                         List<DictionaryInfo> lstDict = new List<DictionaryInfo>();
-                        foreach (var dictInfo in Services.Dictionary.Bll.Dictionary.GetListDictionaryInfo(info.ID.ToString()))
+                        foreach (var dictInfo in Services.Dictionary.Bll.Dictionary.GetListDictionaryInfo(info.FullCode))
                         {
                              lstDict.Add(dictInfo);
                         }
