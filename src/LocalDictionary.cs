@@ -188,9 +188,9 @@ namespace VALRELIO.Services.Dictionary
                                                               where item.ItemKey == itemKey
                                                                select item;
             List<IDictionaryDataItem> result = resultDictItem.ToList();
-            if (result.ToList().Count>0 )
+            if (result.Count > 0)
             {
-                return result.ToList()[0] ;
+                return result[0];
             }
             else
             {
@@ -201,7 +201,7 @@ namespace VALRELIO.Services.Dictionary
         public IDictionaryDataItem AddChildItem(string parentItemKey, string childItemKey, string childItemValue, string childItemDesc)
         {
             _validateSelfInfo();
-            DictItemInfo info = new DictItemInfo();
+            DictItemInfo info;
             // With no parent key, a synthetic info for the dictionary stands in for the parent, so
             // the child is added as a root item.
             if (String.IsNullOrEmpty(parentItemKey))
@@ -220,7 +220,7 @@ namespace VALRELIO.Services.Dictionary
         public IDictionaryDataItem AddChildItem(string parentItemKey, string childItemKey, string childItemValue)
         {
             _validateSelfInfo();
-            DictItemInfo info = new DictItemInfo();
+            DictItemInfo info;
             if (String.IsNullOrEmpty(parentItemKey))
             {
                 // Unlike the overload with a description, this sets ItemKey to the child key on

@@ -97,8 +97,7 @@ namespace VALRELIO.Services.Dictionary.Bll
         /// <returns></returns>
         public static DictItemInfo GetSingleDictItem(string dictGuid, string itemkey)
         {
-            DictItemInfo info = dictItemDAL.GetSingleDictItem(dictGuid, itemkey);
-            return info;
+            return dictItemDAL.GetSingleDictItem(dictGuid, itemkey);
         }
 
         public static DictItemInfo GetSingleRootDictItem(string dictGuid)
@@ -138,9 +137,8 @@ namespace VALRELIO.Services.Dictionary.Bll
         public static string GetDefaultDictItemKey(string dictGuid)
         {
             var listDictItem = dictItemDAL.GetListDictItemByDictGid(dictGuid, false);//lofcode:RESOURCE-PUB
-            DictItemInfo dictItem = new DictItemInfo();
             // SingleOrDefault throws if several items are marked default.
-            dictItem = listDictItem.Where(p => p.IsDefaultItem).SingleOrDefault();
+            DictItemInfo dictItem = listDictItem.Where(p => p.IsDefaultItem).SingleOrDefault();
             if (dictItem == null)
             {
                 // With no default marked, the first item returned is used; an empty dictionary
@@ -157,10 +155,7 @@ namespace VALRELIO.Services.Dictionary.Bll
         /// <returns></returns>
         public static List<DictItemInfo> GetListTreeByParentGuid(string parentGuid)
         {
-
-            List<DictItemInfo> listInfo = dictItemDAL.GetListTreeByParentGuid(parentGuid);
-            return listInfo;
-
+            return dictItemDAL.GetListTreeByParentGuid(parentGuid);
         }
 
         /// <summary>

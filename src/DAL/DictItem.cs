@@ -23,7 +23,7 @@ namespace VALRELIO.Services.Dictionary.DAL
             int level = 0;
             // Display order is 1-based: with three root entries already present, a new root entry
             // gets order 4.
-            int order = dispLst.ToList().Count+1;
+            int order = dispLst.Count() + 1;
             string parentPath = string.Empty;
             // A child entry takes its level and order from its parent instead: its level is the
             // parent's level plus one, and its order follows the parent's existing children.
@@ -319,7 +319,7 @@ namespace VALRELIO.Services.Dictionary.DAL
                 {
                     p.AddWithValue(":F_DICTITEM_GLOBAL_CODE", DbType.String, dictItemGuid);
                 }, DbConnection.GetConnection());
-            return count > 0 ? true : false;
+            return count > 0;
         }
 
         /// <summary>

@@ -23,14 +23,12 @@ namespace VALRELIO.Services.Dictionary.Interface
     {
         public IDictionary GetDictionary(string dictGuidKey)
         {
-            IDictionary d = DictionaryFactory.GetDictionary(dictGuidKey);
-            return d;
+            return DictionaryFactory.GetDictionary(dictGuidKey);
         }
 
         public IDictionary GetDictionary(string dictDomain, string dictAliasKey)
         {
-            IDictionary d = DictionaryFactory.GetDictionary(dictDomain,dictAliasKey);
-            return d;
+            return DictionaryFactory.GetDictionary(dictDomain, dictAliasKey);
         }
 
 
