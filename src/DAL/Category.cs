@@ -14,10 +14,10 @@ namespace VALRELIO.Services.Dictionary.DAL
             // Root categories are those with F_PID=0; no dictionaries are attached at this layer.
             string sql = "SELECT  F_ID,F_PID,F_FULL_CODE ,F_CATG_NAME FROM  T_DIC_CATEGORY where F_PID=0";
 
-            var modulelist = LiteDB.ExecuteAndGetInstanceList<CategoryInfo>
+            var categoryList = LiteDB.ExecuteAndGetInstanceList<CategoryInfo>
                                    (sql, GetInfoByReader);
 
-            return modulelist; 
+            return categoryList; 
         }
 
         private void GetInfoByReader(IDataReader dr, CategoryInfo info)
@@ -35,7 +35,7 @@ namespace VALRELIO.Services.Dictionary.DAL
         {
             // The parent ID is bound as a named Int64 parameter, not concatenated into the SQL.
             string sql = "SELECT  F_ID,F_PID,F_FULL_CODE ,F_CATG_NAME FROM  T_DIC_CATEGORY where F_PID=:F_PID";
-            var modulelist = LiteDB.ExecuteAndGetInstanceList<CategoryInfo>
+            var categoryList = LiteDB.ExecuteAndGetInstanceList<CategoryInfo>
                  (sql, GetInfoByReader,
                  p =>
                  {
@@ -43,7 +43,7 @@ namespace VALRELIO.Services.Dictionary.DAL
                  }
                  );
               
-                return modulelist;
+                return categoryList;
            
         }
     }

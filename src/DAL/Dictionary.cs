@@ -12,8 +12,6 @@ namespace VALRELIO.Services.Dictionary.DAL
     /// </summary>
     class Dictionary
     {
-           static RecordMapper<MultiLangInfo> multiLangMapper;
-
         /// <summary>
         /// 插入字典单元
         /// </summary>
@@ -48,7 +46,7 @@ namespace VALRELIO.Services.Dictionary.DAL
              ":F_IS_SYSTEM," +
              ":F_STOP_FLAG)";
 
-            var nid = LiteDB.ExecuteNonQuery(insertString, p =>
+            var rowCount = LiteDB.ExecuteNonQuery(insertString, p =>
                 {
                     p.AddWithValue("F_DICT_GLOBAL_CODE", System.Data.DbType.String, info.DictGlobalCode);
                     p.AddWithValue("F_DICT_ALISE_CODE", System.Data.DbType.String, info.DictAliasCode);
@@ -70,7 +68,7 @@ namespace VALRELIO.Services.Dictionary.DAL
 
             // ExecuteNonQuery reports the rows affected. A single-row insert gives 1, so true
             // means the row was written.
-            return nid > 0;
+            return rowCount > 0;
         }
 
         /// <summary>
@@ -83,7 +81,7 @@ namespace VALRELIO.Services.Dictionary.DAL
             // Rows are matched on F_DICT_GLOBAL_CODE, and that column is never changed by this
             // statement. An entry's global code is fixed once it is inserted, and every other
             // column is overwritten from info.
-            string insertString =
+            string updateString =
                 "UPDATE " +
                 " T_DIC_DICTIONARY " +
                 "  SET " +
@@ -109,7 +107,7 @@ namespace VALRELIO.Services.Dictionary.DAL
 
             // Returns false when no row has the given global code. Nothing is inserted in that
             // case.
-            return LiteDB.ExecuteNonQuery(insertString, p =>
+            return LiteDB.ExecuteNonQuery(updateString, p =>
                 {
                     p.AddWithValue("F_DICT_GLOBAL_CODE", System.Data.DbType.String, info.DictGlobalCode);
                     p.AddWithValue("F_DICT_ALISE_CODE", System.Data.DbType.String, info.DictAliasCode);
