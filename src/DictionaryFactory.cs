@@ -133,7 +133,7 @@ namespace VALRELIO.Services.Dictionary
                     {
                         lcId = cultureInfo.LCID;
                     }
-                    sb.AppendFormat("INSERT INTO T_LANG_RESSTRING (F_RESDOMAIN_ID,F_STRINGID,F_LANG_ID,F_VALUE,F_DESC,F_DEFAULT_VAULE,F_DEFAULT_DESC )VALUES('{0}','{1}',{2},'{3}','{4}','{5}','{6}');\n", "8631A8BB-205F-47A0-88D6-0E6E3A74FAEC", EscapeSqlText(stringID), lcId, EscapeSqlText(item.Value), EscapeSqlText(item.Desc), EscapeSqlText(item.DefaultValue), EscapeSqlText(item.DefaultDesc));
+                    sb.AppendFormat("INSERT INTO T_LANG_RESSTRING (F_RESDOMAIN_ID,F_STRINGID,F_LANG_ID,F_VALUE,F_DESC,F_DEFAULT_VAULE,F_DEFAULT_DESC )VALUES('{0}','{1}',{2},'{3}','{4}','{5}','{6}');\n", Bll.DictItem.GetDictionaryServiceLangResDomain(), EscapeSqlText(stringID), lcId, EscapeSqlText(item.Value), EscapeSqlText(item.Desc), EscapeSqlText(item.DefaultValue), EscapeSqlText(item.DefaultDesc));
                 }
             }
             return sb.ToString();
@@ -226,7 +226,7 @@ SET @ROW_EXISTS = 0;
                     {
                         lcId = cultureInfo.LCID;
                     }
-                    sb.AppendFormat("INSERT INTO T_LANG_RESSTRING (F_RESDOMAIN_ID,F_STRINGID,F_LANG_ID,F_VALUE,F_DESC,F_DEFAULT_VAULE,F_DEFAULT_DESC )VALUES('{0}','{1}',{2},'{3}','{4}','{5}','{6}');\n", "8631A8BB-205F-47A0-88D6-0E6E3A74FAEC", EscapeSqlText(stringID), lcId, EscapeSqlText(item.Value), EscapeSqlText(item.Desc), EscapeSqlText(item.DefaultValue), EscapeSqlText(item.DefaultDesc));
+                    sb.AppendFormat("INSERT INTO T_LANG_RESSTRING (F_RESDOMAIN_ID,F_STRINGID,F_LANG_ID,F_VALUE,F_DESC,F_DEFAULT_VAULE,F_DEFAULT_DESC )VALUES('{0}','{1}',{2},'{3}','{4}','{5}','{6}');\n", Bll.DictItem.GetDictionaryServiceLangResDomain(), EscapeSqlText(stringID), lcId, EscapeSqlText(item.Value), EscapeSqlText(item.Desc), EscapeSqlText(item.DefaultValue), EscapeSqlText(item.DefaultDesc));
                 }
                 // Closes the IF opened above; it is written only when that IF was written, so the
                 // blocks stay balanced.
