@@ -16,7 +16,7 @@ namespace VALRELIO.Services.Dictionary.Tests
             IDictionaryDataItem a = dict.AddItem("A", "甲");
             dict.AddItem("B", "乙");
             dict.AddChildItem("A", "A1", "甲一");
-            a.AddChildItem("A2", "甲二");
+            Assert.Equal(1, a.AddChildItem("A2", "甲二").ItemLevel);
 
             IDictionary reloaded = DictionaryFactory.GetDictionary(guid);
             Assert.Equal(new[] { "A", "B" }, reloaded.RootDataItems.Select(i => i.ItemKey));
@@ -48,6 +48,7 @@ namespace VALRELIO.Services.Dictionary.Tests
             Assert.True(dict.ModifyItem("1", "赤", "赤色"));
             Assert.True(dict.ModifyItem("3", "青"));
             Assert.True(dict.DeleteItem("2"));
+            Assert.True(dict.AddItem("4", "紫").Delete());
 
             IDictionary reloaded = DictionaryFactory.GetDictionary(guid);
             Assert.Equal(new Dictionary<string, string> { { "1", "赤" }, { "3", "青" } }, reloaded.AllDictItemKeyValue);

@@ -43,6 +43,10 @@ namespace VALRELIO.Services.Dictionary.DAL
             // The row id comes from the sequence generator rather than the database, and a number
             // is drawn even if the insert then fails.
             long nextSeq = SequenceGenerator.Default.GetNextSequence("T_DIC_DICTITEM");
+            // The record handed in takes the ID and level it is stored under, so an item object
+            // made from it can delete itself and reports its level.
+            info.ID = nextSeq;
+            info.TreeLevel = level;
             bool result = LiteDB.ExecuteNonQuery(sql, delegate(IParameterSet p)
                 {
                     p.AddWithValue("F_DICTITEM_GLOBAL_CODE", DbType.String, info.DictItemGlobalCode);
