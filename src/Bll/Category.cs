@@ -16,12 +16,7 @@ namespace VALRELIO.Services.Dictionary.Bll
             // per category.
             lstCate.ForEach(info =>
                     {
-                        List<DictionaryInfo> lstDict = new List<DictionaryInfo>();
-                        foreach (var dictInfo in Services.Dictionary.Bll.Dictionary.GetListDictionaryInfo(info.FullCode))
-                        {
-                             lstDict.Add(dictInfo);
-                        }
-                        info.GetSubDictionaries=lstDict;
+                        info.GetSubDictionaries = Services.Dictionary.Bll.Dictionary.GetListDictionaryInfo(info.FullCode);
                       
                     });
            

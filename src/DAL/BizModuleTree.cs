@@ -50,15 +50,9 @@ namespace VALRELIO.Services.Dictionary.DAL
             info.ID = Convert.ToInt32(dr["F_ID"]);
             info.IsLeaf = Convert.ToBoolean(dr["F_IS_LEAF"]);
             info.TreeLevel= Convert.ToInt32(dr["F_LEVEL"]);
-            List<DictionaryInfo> lstDict = new List<DictionaryInfo>();
             // The mapper runs once per row, so each module issues its own dictionary query while
             // the reader is still being consumed.
-            foreach (var dictInfo in VALRELIO.Services.Dictionary.Bll.Dictionary.GetListDictionaryInfo(info.FullCode))
-            {
-                lstDict.Add(dictInfo);
-            }
-   
-            info.GetSubDictionaries = lstDict;
+            info.GetSubDictionaries = VALRELIO.Services.Dictionary.Bll.Dictionary.GetListDictionaryInfo(info.FullCode);
         }
 
 
