@@ -35,9 +35,9 @@ namespace VALRELIO.Services.Dictionary
         {           
             List<DictionaryInfo> list = Bll.Dictionary.GetListDictionaryInfo(categGuid);
             List<IDictionary> newList = new List<IDictionary>();
-            foreach (var temp in list)
+            foreach (var info in list)
             {
-                newList.Add(LocalDictionaryFactory.GetDictionary(temp));
+                newList.Add(LocalDictionaryFactory.GetDictionary(info));
             }
             return newList;
         }

@@ -143,11 +143,9 @@ namespace VALRELIO.Services.Dictionary
                 {
                     _allDataItems = new List<IDictionaryDataItem>();
                     List<DictItemInfo> infoList = VALRELIO.Services.Dictionary.Bll.DictItem.GetListDictItemByDictGid(_dictionaryInfo.DictGlobalCode, true);
-                    LocalDictionaryDataItem itemTemp;
                     foreach (DictItemInfo item in infoList)
                     {
-                        itemTemp = new LocalDictionaryDataItem(item);
-                        _allDataItems.Add(itemTemp);
+                        _allDataItems.Add(new LocalDictionaryDataItem(item));
                     }
                 }
 

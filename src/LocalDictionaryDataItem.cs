@@ -288,12 +288,9 @@ namespace VALRELIO.Services.Dictionary
 
                 List<IDictionaryDataItem> tList = new List<IDictionaryDataItem>();
 
-                LocalDictionaryDataItem ldi;
-
                 foreach (DictItemInfo dii in diis)
                 {
-                    ldi = new LocalDictionaryDataItem(dii);
-                    tList.Add(ldi);
+                    tList.Add(new LocalDictionaryDataItem(dii));
                 }
 
                 return tList;
