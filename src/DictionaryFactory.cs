@@ -71,11 +71,11 @@ namespace VALRELIO.Services.Dictionary
         /// <returns></returns>
         public static string GetDictionaryGsql(List<StudioDictionary> list,int minID=1000,int maxID=9999)
         {
-            // Item IDs and dictionary IDs both start at minID but advance separately; dispOrder is
+            // Item IDs and dictionary IDs both start at minID but advance separately; nextItemID is
             // passed by ref and counts every item in every dictionary.
-            int dispOrder = minID;
+            int nextItemID = minID;
             // This guard counts dictionaries (1000..9999 allows up to 8999); the item IDs taken
-            // from dispOrder are checked against maxID once the script is written.
+            // from nextItemID are checked against maxID once the script is written.
             if (list.Count > (maxID - minID))
             {
                 throw new Exception("分配sequence序列越界！");
@@ -91,13 +91,13 @@ namespace VALRELIO.Services.Dictionary
                 sbGsql.Append(InsertLangRes(item.DictGuidKey, item.MultiLangProperties));
                 if (item.AllRootDataItem != null && item.AllRootDataItem.Count > 0)
                 {
-                    sbGsql.Append(InsertDictItemSql(item.DictGuidKey, item.AllRootDataItem, ref dispOrder));
+                    sbGsql.Append(InsertDictItemSql(item.DictGuidKey, item.AllRootDataItem, ref nextItemID));
                 }
                 // The dictionary F_ID is taken from minID, so each dictionary in the list takes
                 // the next ID: 1000, 1001, ...
                 minID++;
             }
-            if (dispOrder - 1 > maxID)
+            if (nextItemID - 1 > maxID)
             {
                 throw new Exception("分配sequence序列越界！");
             }
@@ -141,9 +141,9 @@ namespace VALRELIO.Services.Dictionary
 
         /// <summary>
         /// Recursive depth-first writer: each item is followed by its translations and then its
-        /// children. minID is shared by ref so every item gets a unique F_ID across the tree.
+        /// children. nextItemID is shared by ref so every item gets a unique F_ID across the tree.
         /// </summary>
-        private static string InsertDictItemSql(string dictGuid, List<StudioDataItem> list, ref int minID, StudioDataItem parentDataItem = null)
+        private static string InsertDictItemSql(string dictGuid, List<StudioDataItem> list, ref int nextItemID, StudioDataItem parentDataItem = null)
         {
             StringBuilder sb = new StringBuilder();
             if (list != null && list.Count > 0)
@@ -167,13 +167,13 @@ namespace VALRELIO.Services.Dictionary
                         
                     }
                     sb.AppendFormat("DELETE FROM T_DIC_DICTITEM WHERE F_DICTITEM_GLOBAL_CODE='{0}';\n", EscapeSqlText(dictItemGuid));
-                    sb.AppendFormat("INSERT INTO T_DIC_DICTITEM (F_ID,F_DICTITEM_GLOBAL_CODE,F_DISP_ORDER,F_DICT_GLOBAL_CODE,F_DICTITEM_KEY,F_IS_SYSTEM,F_STOP_FLAG,F_DICTITEM_PARENT_GLOBAL_CODE,F_TREE_LEVEL,F_TREE_PATH)VALUES({9},'{0}',{1},'{2}','{3}',{4},{5},'{6}',{7},'{8}');\n", EscapeSqlText(dictItemGuid), dispOrder, EscapeSqlText(dictGuid), EscapeSqlText(dictKey), 1, 0, EscapeSqlText(dictItemParentGuid), levelIndex, EscapeSqlText(treePath), minID);
-                    minID++;
+                    sb.AppendFormat("INSERT INTO T_DIC_DICTITEM (F_ID,F_DICTITEM_GLOBAL_CODE,F_DISP_ORDER,F_DICT_GLOBAL_CODE,F_DICTITEM_KEY,F_IS_SYSTEM,F_STOP_FLAG,F_DICTITEM_PARENT_GLOBAL_CODE,F_TREE_LEVEL,F_TREE_PATH)VALUES({9},'{0}',{1},'{2}','{3}',{4},{5},'{6}',{7},'{8}');\n", EscapeSqlText(dictItemGuid), dispOrder, EscapeSqlText(dictGuid), EscapeSqlText(dictKey), 1, 0, EscapeSqlText(dictItemParentGuid), levelIndex, EscapeSqlText(treePath), nextItemID);
+                    nextItemID++;
                     dispOrder++;
                     sb.Append(InsertLangRes(dictItemGuid, item.MultiLangProperties));
                     if (item.AllRootSubDataItem != null && item.AllRootSubDataItem.Count > 0)
                     {
-                        sb.Append(InsertDictItemSql(dictGuid, item.AllRootSubDataItem, ref minID, item));
+                        sb.Append(InsertDictItemSql(dictGuid, item.AllRootSubDataItem, ref nextItemID, item));
                     }
                 }
             }
